@@ -139,19 +139,21 @@ namespace SFTP
             string gpweg = ftp_password; 
 
 
-            var sftp = new SftpClient(ftpip, port, guser, gpweg); //Anlegen der Ver-bindung
-            sftp.Connect();
-            list = sftp.ListDirectory(ftp_pfad); // füllt list.
-
-            sftp.Disconnect();
-            #region SFTP-Liste untersuchen
-            #region download SFTP
             try
             {
+                using (var sftp = new SftpClient(ftpip, port, guser, gpweg)) //Anlegen der Ver-bindung
+                {
+                    sftp.Connect();
+                    list = sftp.ListDirectory(ftp_pfad); // füllt list.
+
+                    sftp.Disconnect();
+                }
+            #region SFTP-Liste untersuchen
+            #region download SFTP
                 foreach (var entry in list)
                 {
                     DLPfad = Application.StartupPath + @"\";
-                    if (!entry.Name.StartsWith("."))
+                    if (!entry.Name.StartsWith(".") && !entry.IsDirectory)
                     {
                         listBox1.Items.Add(entry.Name);
                         listBox3.Items.Add(entry.Length);
@@ -177,7 +179,7 @@ namespace SFTP
                             listBox4.Update();
                         }
                     }
-                    else if (!Directory.Exists(DLPfad + entry.Name))
+                    else if (entry.Name != "." && entry.Name != ".." && !Directory.Exists(DLPfad + "Daten" + @"\" + entry.Name))
                     {
                         listBox5.Items.Add(entry.Name);
                         listBox5.Update();
@@ -208,6 +210,7 @@ namespace SFTP
 
                 String[] words = s.Split(':');
                 MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n" + s + ".\n\nDie Dateiliste konnte nicht geladen werden.");
+                fehlers = true;
                 ende();     // Programm wird beendet !!!!
                 return;
             }
@@ -235,8 +238,8 @@ namespace SFTP
                     }
                     string ftpip = ftp_adress;
                     int port = 22;
-                    string guser = "SFTP_USER";
-                    string gpweg = "SFTP_PASSWORD";
+                    string guser = ftp_user;
+                    string gpweg = ftp_password;
 
                     var sftp = new SftpClient(ftpip, port, guser, gpweg); //Anlegen der Ver-bindung
                     // start download -----
@@ -273,8 +276,10 @@ namespace SFTP
 
                         String[] words = s.Split(':');
                         MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n \"" + s + ".\"\n\nDie Dateiwurde nicht erfolgreich heruntergeladen.");
+                        fehlers = true;
                     }
                     sftp.Disconnect();
+                    sftp.Dispose();
                     // ende_ download 
 
 
@@ -282,6 +287,7 @@ namespace SFTP
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message);
+                    fehlers = true;
                 }
             }
             #endregion Dateien downloaden

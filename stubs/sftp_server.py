@@ -27,7 +27,7 @@ class RootedSFTPServer(asyncssh.SFTPServer):
 
 
 async def main():
-    await asyncssh.listen("127.0.0.1", 22, server_factory=Server,
+    await asyncssh.listen("127.0.0.1", 22, server_factory=Server, reuse_address=True,
                           server_host_keys=[asyncssh.generate_private_key("ssh-ed25519")],
                           sftp_factory=RootedSFTPServer)
     print("SFTP stand-in listens on 127.0.0.1:22, root " + sys.argv[1], flush=True)

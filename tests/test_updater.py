@@ -46,14 +46,15 @@ def snapshot(folder):
 
 
 def run(app, close_box=False, command=("mono", "SFTP.exe")):
-    """Runs the updater in app; with close_box, waits for the error box and closes it. Returns its output."""
+    """Runs the updater in app; with close_box, waits for the error box's OK button and presses it.
+    Returns its output."""
     proc = subprocess.Popen(command, cwd=app, env=dict(os.environ, MONO_IOMAP="all"),
                             stdout=subprocess.PIPE, text=True)
     try:
         if close_box:
             deadline = time.time() + 60
             while True:
-                windows = subprocess.run(["xdotool", "search", "--name", "Fehler"],
+                windows = subprocess.run(["xdotool", "search", "--name", "^OK$"],
                                          capture_output=True, text=True).stdout.split()
                 if windows:
                     break
@@ -128,4 +129,21 @@ def test_update_server_not_answering_shows_error_and_ends(server, tmp_path):
         "ip link set lo up; sysctl -qw net.ipv4.icmp_echo_ignore_all=1; exec mono SFTP.exe"))
 
     assert not (app / "neu.txt").exists()
+    assert STARTED not in out
+
+
+def test_sftp_not_answering_shows_error_and_ends(tmp_path):
+    app = make_app(tmp_path, "Anwendung.exe")
+
+    out = run(app, close_box=True)
+
+    assert STARTED not in out
+
+
+def test_failed_download_shows_error_and_ends(server, tmp_path):
+    app = make_app(tmp_path, "Anwendung.exe")
+    (server / "fehlt.txt").symlink_to("nirgends")
+
+    out = run(app, close_box=True)
+
     assert STARTED not in out
