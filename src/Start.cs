@@ -165,7 +165,6 @@ namespace SFTP
                         if (File.Exists(DLPfad) == true)
                         {
                             Double filesize = Convert.ToInt64(entry.Length);
-                            Double fl = f.Length;
 
                             if ((f.Length != filesize)||i>0) // nicht gleich oder SFTP ist neuer.
                             {
@@ -208,7 +207,6 @@ namespace SFTP
             {
                 String s = Convert.ToString(x);
 
-                String[] words = s.Split(':');
                 MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n" + s + ".\n\nDie Dateiliste konnte nicht geladen werden.");
                 fehlers = true;
                 ende();     // Programm wird beendet !!!!
@@ -258,10 +256,9 @@ namespace SFTP
                             {
                                 DLProgrammname = "DL"; // über Umbenennung in SFTP wird beim akutellen offenen Programm die Datei SFTP.exe überschrieben.
                             }
-                            string dlpfad = ftp_adress + ftp_pfad + listBox4.Items[i].ToString();
                             string pfad = PfadName+ DLProgrammname + listBox4.Items[i].ToString(); // wie wird gespeichert
 
-                            using (Stream fileStream = File.Create(PfadName + DLProgrammname+ listBox4.Items[i].ToString()))
+                            using (Stream fileStream = File.Create(pfad))
                             {
                                 sftp.DownloadFile(ftp_pfad + listBox4.Items[i].ToString(), fileStream);
                             }
@@ -274,7 +271,6 @@ namespace SFTP
                     {
                         String s = Convert.ToString(x);
 
-                        String[] words = s.Split(':');
                         MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n \"" + s + ".\"\n\nDie Dateiwurde nicht erfolgreich heruntergeladen.");
                         fehlers = true;
                     }
