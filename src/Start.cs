@@ -132,16 +132,11 @@ namespace SFTP
         /// </summary>
         private void einlesen()
         {
-            string ftpip = ftp_adress;
             int port = 22;
-
-            string guser = ftp_user; 
-            string gpweg = ftp_password; 
-
 
             try
             {
-                using (var sftp = new SftpClient(ftpip, port, guser, gpweg)) //Anlegen der Ver-bindung
+                using (var sftp = new SftpClient(ftp_adress, port, ftp_user, ftp_password)) // Anlegen der Verbindung
                 {
                     sftp.Connect();
                     list = sftp.ListDirectory(ftp_pfad); // füllt list.
@@ -234,12 +229,9 @@ namespace SFTP
                     {
                         dirf.Create();
                     }
-                    string ftpip = ftp_adress;
                     int port = 22;
-                    string guser = ftp_user;
-                    string gpweg = ftp_password;
 
-                    var sftp = new SftpClient(ftpip, port, guser, gpweg); //Anlegen der Ver-bindung
+                    var sftp = new SftpClient(ftp_adress, port, ftp_user, ftp_password); // Anlegen der Verbindung
                     // start download -----
 
                     sftp.Connect();
