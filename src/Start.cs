@@ -67,7 +67,6 @@ namespace SFTP
 
             #region Dateiname des Programms ermitteln
             string[] dateien = Directory.GetFiles(Application.StartupPath);
-            int i = 0;
             #endregion
 
             timer1.Enabled = false;
@@ -88,10 +87,9 @@ namespace SFTP
             #endregion
             {
                 #region Dateiname des Programms ermitteln (2ter Schritt)
-                foreach (string file in (dateien))
+                foreach (string file in dateien)
                 {
-                    FileInfo f = new FileInfo(dateien[i]);
-                    i++;
+                    FileInfo f = new FileInfo(file);
                     if (f.Extension == ".exe" && f.Name!="SFTP.exe")
                     {
                         if (startprogramm != "" || ftp_adress != "") // nur ein Programm Eintrag !!!!!
@@ -159,9 +157,7 @@ namespace SFTP
                         int i=DateTime.Compare(lwt, f.LastWriteTime);
                         if (File.Exists(DLPfad) == true)
                         {
-                            Double filesize = Convert.ToInt64(entry.Length);
-
-                            if ((f.Length != filesize)||i>0) // nicht gleich oder SFTP ist neuer.
+                            if ((f.Length != entry.Length)||i>0) // nicht gleich oder SFTP ist neuer.
                             {
                                 listBox4.Items.Add(entry.Name);
                                 listBox4.Update();
@@ -200,9 +196,7 @@ namespace SFTP
             #endregion SFTP-Liste untersuchen
             catch (Exception x)
             {
-                String s = Convert.ToString(x);
-
-                MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n" + s + ".\n\nDie Dateiliste konnte nicht geladen werden.");
+                MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n" + x + ".\n\nDie Dateiliste konnte nicht geladen werden.");
                 fehlers = true;
                 ende();     // Programm wird beendet !!!!
                 return;
@@ -261,9 +255,7 @@ namespace SFTP
                     }
                     catch (Exception x)
                     {
-                        String s = Convert.ToString(x);
-
-                        MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n \"" + s + ".\"\n\nDie Dateiwurde nicht erfolgreich heruntergeladen.");
+                        MessageBox.Show("Es ist ein unerwarteter Fehler auftetreten:\n\n \"" + x + ".\"\n\nDie Dateiwurde nicht erfolgreich heruntergeladen.");
                         fehlers = true;
                     }
                     sftp.Disconnect();
