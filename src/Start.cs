@@ -210,7 +210,7 @@ namespace SFTP
             // download für Pfade
             String PfadName = "";
             DirectoryInfo dirf = null;
-            // #(1)01 / 03 - Datei- bzw. Ordnerdownload
+            // Datei- bzw. Ordnerdownload
             #region Dateien herunterladen
             if (listBox4.Items.Count > 0)
             {
